@@ -4,7 +4,7 @@ using Mivivik.Enumerations;
 using Mivivik.Helpers;
 using Mivivik.Logging;
 using Mivivik.Serialization;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,6 +117,7 @@ namespace Mivivik.DomainModel
                     newItem =>
                     {
                         oldCollection.Add(newItem);
+                        Index.AddToAll(newItem);
                         Index.BuildReferences(newItem);
                     });
             }
@@ -305,5 +306,16 @@ namespace Mivivik.DomainModel
             StorageManager.DeleteCopyFile(item);
         }
         #endregion IModel Members
+
+        /// <summary>
+        /// Lets go of the collections and the index; the model is no longer loaded.
+        /// </summary>
+        public void Dispose()
+        {
+            Clear();
+            if (Index != null)
+                Index.Clear();
+            IsLoaded = false;
+        }
     }
 }

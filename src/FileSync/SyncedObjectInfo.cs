@@ -1,0 +1,9 @@
+namespace Mivivik.FileSync
+{
+    /// <summary>
+    /// What is known of a synced file or directory.
+    /// </summary>
+    public class SyncedObjectInfo
+    {
+    }
+}

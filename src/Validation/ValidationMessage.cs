@@ -1,0 +1,9 @@
+namespace Mivivik.Validation
+{
+    /// <summary>
+    /// The result of a validation.
+    /// </summary>
+    public class ValidationMessage
+    {
+    }
+}
