@@ -44,12 +44,12 @@ namespace Mivivik.Serialization
         public void SaveDataToFile(ICreatableEntity objToStore)
         {
             objToStore.LastChanged = DateTime.Now;
-            Write(GetEntityFileName(objToStore), bw => objToStore.SaveToStream(bw));
+            Write(GetEntityFileName(objToStore), objToStore.SaveToStream);
         }
 
         public void SaveCopyToFile(ICreatableEntity objToStore)
         {
-            Write(GetCopyFileName(objToStore), bw => objToStore.SaveToStream(bw));
+            Write(GetCopyFileName(objToStore), objToStore.SaveToStream);
         }
 
         public void SaveDataToFile(string fileName, byte[] data)
@@ -70,19 +70,19 @@ namespace Mivivik.Serialization
 
         public bool LoadDataFromFile(ICreatableEntity entity)
         {
-            return Read(GetEntityFileName(entity), (br, version) => entity.LoadFromStream(br, null, version));
+            return Read(GetEntityFileName(entity), entity);
         }
 
         public bool LoadCopyFromFile(ICreatableEntity entity)
         {
-            return Read(GetCopyFileName(entity), (br, version) => entity.LoadFromStream(br, null, version));
+            return Read(GetCopyFileName(entity), entity);
         }
 
         public TDataObject LoadDataFromFile<TDataObject>()
             where TDataObject : IBinarySerializable, new()
         {
             var data = new TDataObject();
-            Read(GetDataObjectFileName(typeof(TDataObject)), (br, version) => data.LoadFromStream(br, null, version));
+            Read(GetDataObjectFileName(typeof(TDataObject)), data);
             return data;
         }
 
@@ -98,7 +98,7 @@ namespace Mivivik.Serialization
             foreach (var file in GetEntityFiles(entityType))
             {
                 var entity = (ICreatableEntity)Activator.CreateInstance(entityType);
-                Read(file, (br, version) => entity.LoadFromStream(br, null, version));
+                Read(file, entity);
                 entities.Add(entity);
             }
             return entities;
@@ -203,6 +203,14 @@ namespace Mivivik.Serialization
                 bw.Write(DATA_VERSION);
                 write(bw);
             }
+        }
+
+        /// <summary>
+        /// Fills the object from the file; false when the file is missing.
+        /// </summary>
+        private bool Read(string fileName, IBinarySerializable data)
+        {
+            return Read(fileName, (br, version) => data.LoadFromStream(br, null, version));
         }
 
         /// <summary>
