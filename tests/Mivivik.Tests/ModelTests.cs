@@ -112,6 +112,7 @@ namespace Mivivik.Tests
             var sent = NewNote(EntityState.SendToServer, "sent");
             _model.InitData(Package(DateTime.Now, _folder, sent));
             _model.Save(fresh);
+            _model.Save(fresh);
 
             _model.Delete(fresh);
             _model.Delete(sent);
