@@ -57,8 +57,7 @@ namespace Mivivik.DomainModel
         {
             foreach (var type in package.EmbeededTypes)
             {
-                // The package is also read as an IEntityTree to reach its collections.
-                GetEmbeedings(type).AddRange(((IEntityTree)package).GetEmbeedings(type));
+                GetEmbeedings(type).AddRange(package.GetEmbeedings(type));
             }
             foreach (IEntityCollection col in Embeedings.Where(col => col.IsEditable))
             {
@@ -80,11 +79,10 @@ namespace Mivivik.DomainModel
         /// <param name="package">The package.</param>
         public void MergeData(IEntityTreePackage package)
         {
-            IEntityTree packageAsEntityTree = package;
             foreach (var type in package.EmbeededTypes)
             {
                 var oldCollection = GetEmbeedings(type);
-                var collection = packageAsEntityTree.GetEmbeedings(type);
+                var collection = package.GetEmbeedings(type);
                 // ToArray takes a snapshot, because matched items are removed from and added to
                 // oldCollection during the walk.
                 DataHelper.OrderedIteration<ICreatableEntity, ICreatableEntity>(
