@@ -175,21 +175,21 @@ namespace Mivivik.DomainModel
         }
 
         /// <summary>
-        /// Loads the specified server date date.
+        /// Loads the collection of TEntity from its data files.
         /// </summary>
         /// <typeparam name="TEntity">The type of the entity.</typeparam>
-        /// <param name="serverDateDate">The server date date.</param>
-        public void Load<TEntity>(DateTime serverDateDate)
+        /// <param name="serverDate">The server date.</param>
+        public void Load<TEntity>(DateTime serverDate)
              where TEntity: class, ICreatableEntity, IComparable<TEntity>, new()
         {
-            Load(typeof(TEntity), serverDateDate);
+            Load(typeof(TEntity), serverDate);
         }
 
         /// <summary>
         /// Merges file contents into the collection of entityType, paired by CompareTo. Items found
         /// only in files are added.
         /// </summary>
-        public void Load(Type entityType, DateTime serverDateDate)
+        public void Load(Type entityType, DateTime serverDate)
         {
             var changes = StorageManager.LoadDataFromFiles(entityType);
             Log.Trace("Načteno ze souborů {0} objektů typu {1}.", changes.Count(), entityType.Name);
@@ -209,7 +209,7 @@ namespace Mivivik.DomainModel
                     // older than the server date is stale, so only the file is deleted and the
                     // item in memory stays.
                     if (s.State >= EntityState.SendToServer &&
-                        s.LastChanged < serverDateDate)
+                        s.LastChanged < serverDate)
                     {
                         StorageManager.DeleteDataFile(s);
                         return;
