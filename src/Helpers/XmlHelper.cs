@@ -62,14 +62,14 @@ namespace Mivivik.Helpers
         /// Only element children are merged, so text and comments are not copied. Elements pair by
         /// name alone, and the output children come out sorted by name.
         /// </summary>
-        private void MergeNode(XmlElement targetNode, XmlElement originalNode, XmlElement changesNodes)
+        private void MergeNode(XmlElement targetNode, XmlElement originalNode, XmlElement changesNode)
         {
-            this.MergeAttributes(originalNode, changesNodes, targetNode);
+            this.MergeAttributes(originalNode, changesNode, targetNode);
             var originalChildren = originalNode != null
                 ? originalNode.ChildNodes.OfType<XmlElement>().ToList()
                 : new List<XmlElement>();
-            var changesChildren = changesNodes != null
-                ? changesNodes.ChildNodes.OfType<XmlElement>().ToList()
+            var changesChildren = changesNode != null
+                ? changesNode.ChildNodes.OfType<XmlElement>().ToList()
                 : new List<XmlElement>();
             originalChildren.Sort(ElementComparission);
             changesChildren.Sort(ElementComparission);
