@@ -104,8 +104,8 @@ namespace Mivivik.DomainModel
                             ReplaceItem(oldItem, newItem, oldCollection);
                             return;
                         }
-                        // An incoming item in Edited state leaves the local item in place.
-                        if (newItem.State == EntityState.Edited)
+                        // A local item in Edited state keeps its unsent changes.
+                        if (oldItem.State == EntityState.Edited)
                         {
                             return;
                         }

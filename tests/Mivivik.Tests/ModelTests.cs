@@ -183,13 +183,13 @@ namespace Mivivik.Tests
         {
             var date = DateTime.Now;
             var sent = NewNote(EntityState.SendToServer, "sent");
-            var local = NewNote(EntityState.New, "local");
+            var local = NewNote(EntityState.Edited, "local");
             var old = NewNote(EntityState.ProcessedByServer, "old");
             _model.InitData(Package(date, _folder, sent, local, old));
             var newFolder = new Folder { Id = _folder.Id, State = EntityState.ProcessedByServer };
             var newSent = NewNote(EntityState.Edited, "server", sent.Id);
             newSent.LastChanged = date.AddMinutes(-1);
-            var newLocal = NewNote(EntityState.Edited, "server", local.Id);
+            var newLocal = NewNote(EntityState.ProcessedByServer, "server", local.Id);
             var newOld = NewNote(EntityState.ProcessedByServer, "server", old.Id);
             var added = NewNote(EntityState.ProcessedByServer, "added");
 
