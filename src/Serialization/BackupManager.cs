@@ -69,8 +69,13 @@ namespace Mivivik.Serialization
             }
         }
 
+        /// <summary>
+        /// Does nothing when the backup root is missing, so the data files stay.
+        /// </summary>
         public void RestoreAllData(bool auto)
         {
+            if (!IsInitialized)
+                return;
             // The data files are removed before copying. An empty backup therefore leaves the data
             // folder empty.
             var dataFiles = Directory.GetFiles(AppHelper.Instance.DataPath);

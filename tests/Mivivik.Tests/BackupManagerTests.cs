@@ -57,13 +57,17 @@ namespace Mivivik.Tests
         }
 
         [Fact]
-        public void WithoutConfigurationNothingIsBackedUp()
+        public void WithoutConfigurationNothingIsBackedUpOrRestored()
         {
             var manager = new BackupManager(null);
+            var file = Path.Combine(_data, "a.dat");
+            File.WriteAllText(file, "a");
 
             manager.BackupFile(Path.Combine(_data, "missing.dat"), true);
+            manager.RestoreAllData(false);
 
             Assert.False(manager.IsInitialized);
+            Assert.Equal("a", File.ReadAllText(file));
         }
     }
 }
